@@ -26,7 +26,7 @@ public class MenuDemo : System.Web.UI.Page
         mNavigator.Width = 130;
         mNavigator.EnableSlowEffect=true;
         mNavigator.DropDownMode = MenuNavigator.DropDownMode.OnHover;
-        mNavigator.DataLoadMethod = MenuNavigator.InitializeMethod.InitialFromFoderSettings;
+        mNavigator.DataLoadMethod = MenuNavigator.InitializeMethod.XmlFile;
 
     }
 
