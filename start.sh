@@ -32,7 +32,7 @@ http {
     }
 }
 CONF
-MONO_IOMAP=all fastcgi-mono-server4 /applications="$APPLICATIONS" /socket=tcp:127.0.0.1:$FASTCGI_PORT &
+fastcgi-mono-server4 /applications="$APPLICATIONS" /socket=tcp:127.0.0.1:$FASTCGI_PORT &
 nginx -c "$run/nginx.conf" -e "$run/error.log" &
 echo "http://127.0.0.1:$PORT/MenuDemo.aspx"
 wait
