@@ -1,8 +1,4 @@
-using System.Reflection;
 using System.Web.UI;
-
-[assembly: AssemblyTitle("MenuNavigator")]
-[assembly: AssemblyVersion("1.0.0.0")]
 
 [assembly: WebResource("MenuNavigator.Expnav.css", "text/css")]
 [assembly: WebResource("MenuNavigator.HoverEffect.css", "text/css")]
