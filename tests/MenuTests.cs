@@ -55,6 +55,10 @@ namespace MenuNavigator.Tests
                 Assert.Equal(Outline(first), Outline(html));
                 Assert.Equal(new[] { "Expnav.css", "bluaro.gif", "jquery-1.3.2.min.js", effect }.Select(n => "MenuNavigator." + n).OrderBy(n => n), Linked(html));
             }
+
+            // A click menu with the slow effect after one without it still links its own script; both menus
+            // are empty, so no arrow is linked.
+            Assert.Equal(new[] { "Expnav.css", "jquery-1.3.2.min.js", "OnClick.js", "OnClickShowEffect.js" }.Select(n => "MenuNavigator." + n).OrderBy(n => n), Linked(Get("tests/TwoMenus.aspx")));
         }
         #endregion
 
@@ -111,7 +115,7 @@ namespace MenuNavigator.Tests
         {
             Assembly control = typeof(global::MenuNavigator.MenuNavigator).Assembly;
             List<string> names = new List<string>();
-            foreach (string url in Regex.Matches(html, "/WebResource\\.axd\\?[^'\" )]+").Cast<Match>().Select(m => m.Value).Distinct())
+            foreach (string url in Regex.Matches(html, "(?:/\\w+)*/WebResource\\.axd\\?[^'\" )]+").Cast<Match>().Select(m => m.Value).Distinct())
             {
                 HttpResponseMessage response = _client.GetAsync(url).Result;
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);

@@ -219,10 +219,7 @@ namespace MenuNavigator
                 {
                     sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.OnClickShowEffect.js");
                     sText = "<script src=" + sUrl + " type=\"text/javascript\"></script>";
-                    // The check uses the key "OnClick.js" while registration uses
-                    // "OnClickShowEffect.js". As a result, a repeated registration under the
-                    // second key is never caught by this test.
-                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "OnClick.js"))
+                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "OnClickShowEffect.js"))
                         Page.ClientScript.RegisterClientScriptBlock(engine, "OnClickShowEffect.js", sText);
                 }
                 else
