@@ -7,8 +7,8 @@ set -e
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-$((PORT + 1))}
-APPLICATIONS=${APPLICATIONS:-/:$PWD/001_part/src}
-dotnet build 001_part/MenuDemo.csproj -nologo -v q
+APPLICATIONS=${APPLICATIONS:-/:$PWD/MenuDemo/src}
+dotnet build MenuDemo/MenuDemo.csproj -nologo -v q
 run=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; rm -rf "$run"' EXIT
 trap 'exit 0' INT TERM

@@ -25,7 +25,7 @@ namespace MenuNavigator.Tests
             ProcessStartInfo info = new ProcessStartInfo("bash", Path.Combine(Root, "start.sh")) { UseShellExecute = false };
             info.EnvironmentVariables["PORT"] = port.ToString();
             info.EnvironmentVariables["FASTCGI_PORT"] = FreePort().ToString();
-            info.EnvironmentVariables["APPLICATIONS"] = "/:" + Root + "/001_part/src,/tests:" + site;
+            info.EnvironmentVariables["APPLICATIONS"] = "/:" + Root + "/MenuDemo/src,/tests:" + site;
             _process = Process.Start(info);
             Client.BaseAddress = new Uri("http://127.0.0.1:" + port + "/");
 

@@ -25,7 +25,7 @@ namespace MenuNavigator.Tests
         public void DemoPageShowsTheMenuFile()
         {
             string html = Get("MenuDemo.aspx");
-            XElement links = XElement.Load(Path.Combine(Host.Root, "001_part/src/MenuNavigator.xml"));
+            XElement links = XElement.Load(Path.Combine(Host.Root, "MenuDemo/src/MenuNavigator.xml"));
             Assert.Equal(string.Join(";", links.Elements("Link").Select(link => Entry(link) + "[" + string.Join(",", link.Elements("SubLink").Select(Entry)) + "]")), Outline(html));
             Assert.Equal(new[] { "OnClick", "OnHover" }, Regex.Matches(html, "<option[^>]*value=\"(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Matches("id=\"ckxSlowEffect\"[^>]*checked", html);
