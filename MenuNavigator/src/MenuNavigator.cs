@@ -90,7 +90,7 @@ namespace MenuNavigator
             finally
             {
                 if (tr != null)
-                    ((IDisposable)tr).Dispose();
+                    tr.Dispose();
             }
         }
 
@@ -139,7 +139,7 @@ namespace MenuNavigator
             finally
             {
                 if (tr != null)
-                    ((IDisposable)tr).Dispose();
+                    tr.Dispose();
             }
         }
 
