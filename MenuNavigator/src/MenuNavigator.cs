@@ -180,18 +180,18 @@ namespace MenuNavigator
 
         protected override void OnPreRender(EventArgs e)
         {
-            Type engine = GetType();
-            string sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.Expnav.css");
+            Type type = GetType();
+            string sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.Expnav.css");
             string sText = "<link rel='STYLESHEET' type='text/css' href='" + sUrl + "'/>\n";
             // Each resource is registered under a fixed key per control type. Several menus on one
             // page therefore emit each link or script tag only once.
-            if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "Expnav.css"))
-                Page.ClientScript.RegisterClientScriptBlock(engine, "Expnav.css", sText);
+            if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "Expnav.css"))
+                Page.ClientScript.RegisterClientScriptBlock(type, "Expnav.css", sText);
 
-            sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.jquery-1.3.2.min.js");
+            sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.jquery-1.3.2.min.js");
             sText = "<script src=" + sUrl + " type=\"text/javascript\"></script>";
-            if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "jquery-1.3.2.min.js"))
-                Page.ClientScript.RegisterClientScriptBlock(engine, "jquery-1.3.2.min.js", sText);
+            if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "jquery-1.3.2.min.js"))
+                Page.ClientScript.RegisterClientScriptBlock(type, "jquery-1.3.2.min.js", sText);
 
             // Hover without animation needs only extra CSS. The other three combinations each need
             // their own script on top of jQuery, which is registered first so that it comes before
@@ -200,40 +200,40 @@ namespace MenuNavigator
             {
                 if (EnableSlowEffect)
                 {
-                    sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.SlowEffect.js");
+                    sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.SlowEffect.js");
                     sText = "<script src=" + sUrl + " type=\"text/javascript\"></script>";
-                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "SlowEffect.js"))
-                        Page.ClientScript.RegisterClientScriptBlock(engine, "SlowEffect.js", sText);
+                    if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "SlowEffect.js"))
+                        Page.ClientScript.RegisterClientScriptBlock(type, "SlowEffect.js", sText);
                 }
                 else
                 {
-                    sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.HoverEffect.css");
+                    sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.HoverEffect.css");
                     sText = "<link rel='STYLESHEET' type='text/css' href='" + sUrl + "'/>\n";
-                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "HoverEffect.css"))
-                        Page.ClientScript.RegisterClientScriptBlock(engine, "HoverEffect.css", sText);
+                    if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "HoverEffect.css"))
+                        Page.ClientScript.RegisterClientScriptBlock(type, "HoverEffect.css", sText);
                 }
             }
             else
             {
                 if (EnableSlowEffect)
                 {
-                    sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.OnClickShowEffect.js");
+                    sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.OnClickShowEffect.js");
                     sText = "<script src=" + sUrl + " type=\"text/javascript\"></script>";
-                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "OnClickShowEffect.js"))
-                        Page.ClientScript.RegisterClientScriptBlock(engine, "OnClickShowEffect.js", sText);
+                    if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "OnClickShowEffect.js"))
+                        Page.ClientScript.RegisterClientScriptBlock(type, "OnClickShowEffect.js", sText);
                 }
                 else
                 {
-                    sUrl = Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.OnClick.js");
+                    sUrl = Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.OnClick.js");
                     sText = "<script src=" + sUrl + " type=\"text/javascript\"></script>";
-                    if (!Page.ClientScript.IsClientScriptBlockRegistered(engine, "OnClick.js"))
-                        Page.ClientScript.RegisterClientScriptBlock(engine, "OnClick.js", sText);
+                    if (!Page.ClientScript.IsClientScriptBlockRegistered(type, "OnClick.js"))
+                        Page.ClientScript.RegisterClientScriptBlock(type, "OnClick.js", sText);
                 }
             }
 
             // The arrow image is combined with the parent colour in the background shorthand on
             // parent entries. It is set here because RenderContents runs after PreRender.
-            _sBackgroundImage = "url(" + Page.ClientScript.GetWebResourceUrl(engine, "MenuNavigator.bluaro.gif") + ") ";
+            _sBackgroundImage = "url(" + Page.ClientScript.GetWebResourceUrl(type, "MenuNavigator.bluaro.gif") + ") ";
 
             base.OnPreRender(e);
         }
